@@ -182,7 +182,7 @@ void Update () {
                 textFinalScore.text = Score  + "\n" + tmpHiScore + "\n" + (coinsBefore + Mathf.Floor(tmpAddCoins));
             }
 
-            if (tmpAddCoins > Coins)
+            if (tmpAddCoins >= Coins)
             {
                 textAddCoins.text = "";
                 tmpAddCoins = Coins;
@@ -374,7 +374,7 @@ void Update () {
             // Reward the player
             SavesManager.Coins += RewardVideoCoins; 
             SecPlayerPrefs.SecurePlayerPrefs.SetInt("NTBBDR", SavesManager.Coins);
-            textFinalScore.text = Score + "\n" + (SavesManager.Hiscore) + "\n" + (SavesManager.Coins);
+            textFinalScore.text = Score + "\n" + (tmpHiScore) + "\n" + (SavesManager.Coins);
             sawRewardVideo = true;
             rewardButton.SetActive(false);
 

@@ -105,6 +105,7 @@ HiscoreA = 0;
  HiscoreB = 0;
  HiscoreC = 0;
  HiscoreD = 0;
+ HiscoreE = 0;
  SelectedCar = 0;
  SelectedStage = 0;
  CarB = 0;
