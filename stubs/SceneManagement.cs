@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
     public class Scene
     {
         public string name;
-        public int buildIndex;
         internal readonly List<GameObject> roots = new List<GameObject>();
         internal bool loaded;
 
@@ -37,8 +36,6 @@ namespace UnityEngine.SceneManagement
         static Scene active = new Scene { loaded = true };
         static object pending;
         internal static Scene loading;
-
-        public static int sceneCountInBuildSettings => names.Count;
 
         /// <summary>
         /// Registers the next scene of the build: its name and what builds its objects.
@@ -69,7 +66,7 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject root in active.roots.ToArray()) root.Deactivate();
             active.loaded = false;
             EngineLoop.Clear();
-            loading = new Scene { name = names[index], buildIndex = index };
+            loading = new Scene { name = names[index] };
             builders[index]();
             active = loading;
             loading = null;

@@ -133,8 +133,6 @@ namespace UnityEngine
             }
         }
 
-        internal Scene scene => transform.parent == null ? rootScene : transform.parent.gameObject.scene;
-
         public bool activeInHierarchy => activeSelf && !destroyed
             && (transform.parent == null ? rootScene != null && rootScene.loaded : transform.parent.gameObject.activeInHierarchy);
 
@@ -276,7 +274,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
@@ -285,7 +282,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Quaternion
@@ -531,7 +527,7 @@ namespace UnityEngine
         /// <summary>
         /// Calls a script's method by name, public or not; an exception is logged and play goes on.
         /// </summary>
-        public static object Call(object target, string method, params object[] args)
+        internal static object Call(object target, string method, params object[] args)
         {
             MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (m == null) return null;
