@@ -21,6 +21,7 @@ public class GameManager : MonoBehaviour {
     public Slider sliderFuel;
     public Image fuelIcon;
     bool blinkFuelIcon;
+    IEnumerator blinkFuel;
     public Text textCoins;
     public Text textAddCoins;
     float tmpAddCoins;
@@ -130,7 +131,8 @@ void Update () {
                     if (!blinkFuelIcon)
                     {
                         blinkFuelIcon = true;
-                        StartCoroutine(BlinkFuel());
+                        blinkFuel = BlinkFuel();
+                        StartCoroutine(blinkFuel);
                     }
                 }
                 else
@@ -138,7 +140,8 @@ void Update () {
                     if (blinkFuelIcon)
                     {
                         blinkFuelIcon = false;
-                        StopCoroutine(BlinkFuel());
+                        StopCoroutine(blinkFuel);
+                        fuelIcon.enabled = true;
                     }
                 }
 
@@ -285,7 +288,7 @@ void Update () {
     public void Resume()
     {
         Time.timeScale = 1f;
-        AudioListener.volume = 1;
+        AudioListener.volume = SavesManager.bgmVolume;
     }
 
 

@@ -21,6 +21,7 @@ public class MenuManager : MonoBehaviour
     public GameObject[] stageSelectCars;
     public Text hiscoreText;
     float yVelocity = 0.0f;
+    float handlingVelocity, accelerationVelocity;
     int carIsUnlocked;
     int stageIsUnlocked;
     public GameObject stagesObj, carsObj;
@@ -78,11 +79,11 @@ public class MenuManager : MonoBehaviour
         textCoins.text = "" + SavesManager.Coins;
         textCarName.text = carName[selectedCar];
         textStageName.text = stageName[selectedStage];
-        float tmpSpeed = Mathf.SmoothDamp((carSpeed[selectedCar] / 10), sliderSpeed.value, ref yVelocity, smoothTime);
+        float tmpSpeed = Mathf.SmoothDamp(sliderSpeed.value, (carSpeed[selectedCar] / 10), ref yVelocity, smoothTime);
         sliderSpeed.value = tmpSpeed;
-        float tmpHandling = Mathf.SmoothDamp((carHandling[selectedCar] / 10), sliderHandling.value, ref yVelocity, smoothTime);
+        float tmpHandling = Mathf.SmoothDamp(sliderHandling.value, (carHandling[selectedCar] / 10), ref handlingVelocity, smoothTime);
         sliderHandling.value = tmpHandling;
-        float tmpAcceleration = Mathf.SmoothDamp((carAcceleration[selectedCar] / 10), sliderAcceleration.value, ref yVelocity, smoothTime);
+        float tmpAcceleration = Mathf.SmoothDamp(sliderAcceleration.value, (carAcceleration[selectedCar] / 10), ref accelerationVelocity, smoothTime);
         sliderAcceleration.value = tmpAcceleration;
 
         switch (selectedCar)

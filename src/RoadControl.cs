@@ -36,7 +36,6 @@ public class RoadControl : MonoBehaviour
 	{        	
 		nextRoadSpot = transform.Find("RoadEnd").transform;
 		myCol = transform.GetComponent<Collider>();
-		ManageObjects();
 	}
 
 	/// <summary>
@@ -80,8 +79,8 @@ public class RoadControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs on Start and on every enable. Props and coins get one random entry each. Hazards and
-	/// items follow GameManager.itemSpawnTimer.
+	/// Runs on every enable, the first of which comes before Start. Props and coins get one random
+	/// entry each. Hazards and items follow GameManager.itemSpawnTimer.
 	/// </summary>
 	void ManageObjects()
 	{

@@ -17,7 +17,8 @@ public class ScreenshotTrigger : MonoBehaviour
     /// <param name="target">Player that's impacting this gameObject</param>
    void OnTriggerEnter(Collider target)
    {
-       if(target.tag == "Player")
+       // Unity sends trigger messages to disabled scripts too, so enabled is checked here.
+       if(enabled && target.tag == "Player")
        {
             // Started by name on the GameManager found at Start, so the coroutine runs on that
             // object rather than on this trigger.

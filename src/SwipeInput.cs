@@ -155,6 +155,9 @@ public class SwipeInput : MonoBehaviour
                                 if(MenuManager.selectedStage < itemsTotal-1)
                                 {
                                    MenuManager.selectedStage ++;
+
+                                    for(int i=0; i<contentItems.Length; i++)
+                                         contentItems[i].eulerAngles = new Vector3(0,0,0);
                                 }
                             }
                             else

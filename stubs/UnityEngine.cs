@@ -429,14 +429,15 @@ namespace UnityEngine
     public class Collider : Behaviour
     {
         /// <summary>
-        /// Physics is not rebuilt: the host says that other entered this trigger. Its enabled scripts
-        /// get OnTriggerEnter while both colliders are enabled and their objects active.
+        /// Physics is not rebuilt: the host says that other entered this trigger. Its scripts, disabled
+        /// ones too as in Unity, get OnTriggerEnter while both colliders are enabled and their objects
+        /// active.
         /// </summary>
         public void SendTriggerEnter(Collider other)
         {
             if (!enabled || !other.enabled || !gameObject.activeInHierarchy || !other.gameObject.activeInHierarchy) return;
             foreach (Component c in gameObject.components.ToArray())
-                if (c is MonoBehaviour script && script.enabled) EngineLoop.Call(script, "OnTriggerEnter", other);
+                if (c is MonoBehaviour script && script.awake) EngineLoop.Call(script, "OnTriggerEnter", other);
         }
     }
 

@@ -170,8 +170,7 @@ public class RaceTests
         Assert.False(Shown("ScreenshotCamera"));
     }
 
-    // The car enters the road's trigger; what it lays out is looked at before the next frame, where
-    // a road shown for the first time starts and lays itself out again.
+    // The car enters the road's trigger; what it lays out is looked at before the next frame.
     static RoadControl Enter(RoadControl road)
     {
         road.GetComponent<Collider>().SendTriggerEnter(GameObject.FindGameObjectWithTag("Player").GetComponent<Collider>());
