@@ -20,7 +20,7 @@ public class MenuManager : MonoBehaviour
     public string[] stageName;
     public GameObject[] stageSelectCars;
     public Text hiscoreText;
-    float yVelocity = 0.0f;
+    float speedVelocity = 0.0f;
     float handlingVelocity, accelerationVelocity;
     int carIsUnlocked;
     int stageIsUnlocked;
@@ -79,7 +79,7 @@ public class MenuManager : MonoBehaviour
         textCoins.text = "" + SavesManager.Coins;
         textCarName.text = carName[selectedCar];
         textStageName.text = stageName[selectedStage];
-        float tmpSpeed = Mathf.SmoothDamp(sliderSpeed.value, (carSpeed[selectedCar] / 10), ref yVelocity, smoothTime);
+        float tmpSpeed = Mathf.SmoothDamp(sliderSpeed.value, (carSpeed[selectedCar] / 10), ref speedVelocity, smoothTime);
         sliderSpeed.value = tmpSpeed;
         float tmpHandling = Mathf.SmoothDamp(sliderHandling.value, (carHandling[selectedCar] / 10), ref handlingVelocity, smoothTime);
         sliderHandling.value = tmpHandling;

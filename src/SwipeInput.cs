@@ -13,7 +13,7 @@ public class SwipeInput : MonoBehaviour
     public Text textCarsTotal;
 
     private Transform target;
-    private float yVelocity=0.0f;
+    private float xVelocity=0.0f;
 
     public bool debugWithArrowKeys = true;
 
@@ -76,9 +76,9 @@ public class SwipeInput : MonoBehaviour
             textCarsTotal.text = (MenuManager.selectedCar+1).ToString()+"/"+itemsTotal.ToString();
             }
 
-            // Only x is smoothed. yVelocity is SmoothDamp's velocity state and has to persist
+            // Only x is smoothed. xVelocity is SmoothDamp's velocity state and has to persist
             // between frames.
-            float newPosition = Mathf.SmoothDamp(cam.transform.position.x, target.position.x, ref yVelocity, smoothTime);
+            float newPosition = Mathf.SmoothDamp(cam.transform.position.x, target.position.x, ref xVelocity, smoothTime);
             cam.transform.position = new Vector3(newPosition, cam.transform.position.y, cam.transform.position.z);
 
             if(rotFl>0)
