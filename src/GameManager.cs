@@ -250,7 +250,7 @@ void Update () {
         SecPlayerPrefs.SecurePlayerPrefs.SetInt("NTBBDR", SavesManager.Coins);
         textFinalScore.text = Score + "\n" + (tmpHiScore) + "\n" + (coinsBefore);
         textAddCoins.text = "+" + Coins;
-        RewardVideoCoins = (int)Mathf.Floor(Coins * 2);
+        RewardVideoCoins = Coins * 2;
         if (RewardVideoCoins > 1000)
         {
             RewardVideoCoins = 1000;
@@ -352,8 +352,7 @@ void Update () {
         while (!Monetization.IsReady(placementSimpleId))
             yield return new WaitForSeconds(0.25f);
 
-        ShowAdPlacementContent ad = null;
-        ad = Monetization.GetPlacementContent(placementSimpleId) as ShowAdPlacementContent;
+        ShowAdPlacementContent ad = Monetization.GetPlacementContent(placementSimpleId) as ShowAdPlacementContent;
 
         if (ad != null)
         {

@@ -13,8 +13,7 @@ public class LevelLoader : MonoBehaviour
     void Start()
     {
         StartCoroutine(ChangeScene());
-        int tmpTipNum = Random.Range(0, loadTips.Length);
-        loadingText.text = "" + loadTips[tmpTipNum];
+        loadingText.text = "" + loadTips[Random.Range(0, loadTips.Length)];
     }
 
    

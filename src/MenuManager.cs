@@ -79,12 +79,9 @@ public class MenuManager : MonoBehaviour
         textCoins.text = "" + SavesManager.Coins;
         textCarName.text = carName[selectedCar];
         textStageName.text = stageName[selectedStage];
-        float tmpSpeed = Mathf.SmoothDamp(sliderSpeed.value, (carSpeed[selectedCar] / 10), ref speedVelocity, smoothTime);
-        sliderSpeed.value = tmpSpeed;
-        float tmpHandling = Mathf.SmoothDamp(sliderHandling.value, (carHandling[selectedCar] / 10), ref handlingVelocity, smoothTime);
-        sliderHandling.value = tmpHandling;
-        float tmpAcceleration = Mathf.SmoothDamp(sliderAcceleration.value, (carAcceleration[selectedCar] / 10), ref accelerationVelocity, smoothTime);
-        sliderAcceleration.value = tmpAcceleration;
+        sliderSpeed.value = Mathf.SmoothDamp(sliderSpeed.value, (carSpeed[selectedCar] / 10), ref speedVelocity, smoothTime);
+        sliderHandling.value = Mathf.SmoothDamp(sliderHandling.value, (carHandling[selectedCar] / 10), ref handlingVelocity, smoothTime);
+        sliderAcceleration.value = Mathf.SmoothDamp(sliderAcceleration.value, (carAcceleration[selectedCar] / 10), ref accelerationVelocity, smoothTime);
 
         switch (selectedCar)
         {

@@ -15,6 +15,6 @@ public class RoadAgentFollower : MonoBehaviour
 
     void FollowCar()
     {
-        agent.SetDestination(player.transform.position);
+        agent.SetDestination(player.position);
     }
 }

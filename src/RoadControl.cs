@@ -34,7 +34,7 @@ public class RoadControl : MonoBehaviour
 
 	void Start()
 	{        	
-		nextRoadSpot = transform.Find("RoadEnd").transform;
+		nextRoadSpot = transform.Find("RoadEnd");
 		myCol = transform.GetComponent<Collider>();
 	}
 

@@ -67,19 +67,19 @@ public class SwipeInput : MonoBehaviour
             {
                 // The selected index indexes contentItems directly, so it must stay within
                 // 0..itemsTotal-1. The counter shows it 1-based: index 2 of 5 reads "3/5".
-                target = contentItems[MenuManager.selectedStage].transform;
+                target = contentItems[MenuManager.selectedStage];
                 textCarsTotal.text = (MenuManager.selectedStage+1).ToString()+"/"+itemsTotal.ToString();
             }
             else
             {
-            target = contentItems[MenuManager.selectedCar].transform;
+            target = contentItems[MenuManager.selectedCar];
             textCarsTotal.text = (MenuManager.selectedCar+1).ToString()+"/"+itemsTotal.ToString();
             }
 
             // Only x is smoothed. xVelocity is SmoothDamp's velocity state and has to persist
             // between frames.
-            float newPosition = Mathf.SmoothDamp(cam.transform.position.x, target.position.x, ref xVelocity, smoothTime);
-            cam.transform.position = new Vector3(newPosition, cam.transform.position.y, cam.transform.position.z);
+            float newPosition = Mathf.SmoothDamp(cam.position.x, target.position.x, ref xVelocity, smoothTime);
+            cam.position = new Vector3(newPosition, cam.position.y, cam.position.z);
 
             if(rotFl>0)
             {
@@ -98,7 +98,7 @@ public class SwipeInput : MonoBehaviour
                 {
                     // Both axes are divided by screen width, so 0.07 means 7% of the width in
                     // either direction.
-                    startPos = new Vector2(t.position.x /(float)Screen.width, t.position.y/(float)Screen.width);
+                    startPos = new Vector2(t.position.x / Screen.width, t.position.y / Screen.width);
                     startTime = Time.time;
                 }
                 if (t.phase == TouchPhase.Ended)
@@ -107,7 +107,7 @@ public class SwipeInput : MonoBehaviour
                     if (Time.time - startTime > MAX_SWIPE_TIME) // press too long
                         return;
 
-                    Vector2 endPos = new Vector2(t.position.x / (float)Screen.width, t.position.y / (float)Screen.width);
+                    Vector2 endPos = new Vector2(t.position.x / Screen.width, t.position.y / Screen.width);
 
                     Vector2 swipe = new Vector2(endPos.x - startPos.x, endPos.y - startPos.y);
 
