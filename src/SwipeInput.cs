@@ -132,7 +132,7 @@ public class SwipeInput : MonoBehaviour
                                     // Rotations are cleared so the item left behind does not stay
                                     // tilted.
                                     for(int i=0; i<contentItems.Length; i++)
-                                         contentItems[i].eulerAngles = new Vector3(0,0,0);
+                                         contentItems[i].eulerAngles = Vector3.zero;
                                 }
                             }
                             else
@@ -142,7 +142,7 @@ public class SwipeInput : MonoBehaviour
                                 MenuManager.selectedCar --;
 
                                     for(int i=0; i<contentItems.Length; i++)
-                                         contentItems[i].eulerAngles = new Vector3(0,0,0);
+                                         contentItems[i].eulerAngles = Vector3.zero;
                                 } 
                             }
                         }
@@ -157,7 +157,7 @@ public class SwipeInput : MonoBehaviour
                                    MenuManager.selectedStage ++;
 
                                     for(int i=0; i<contentItems.Length; i++)
-                                         contentItems[i].eulerAngles = new Vector3(0,0,0);
+                                         contentItems[i].eulerAngles = Vector3.zero;
                                 }
                             }
                             else
@@ -167,7 +167,7 @@ public class SwipeInput : MonoBehaviour
                                 MenuManager.selectedCar ++;
 
                                     for(int i=0; i<contentItems.Length; i++)
-                                         contentItems[i].eulerAngles = new Vector3(0,0,0);
+                                         contentItems[i].eulerAngles = Vector3.zero;
                                 }
                             }
 
@@ -206,7 +206,7 @@ public class SwipeInput : MonoBehaviour
                                 MenuManager.selectedCar ++;
 
                                     for(int i=0; i<contentItems.Length; i++)
-                                         contentItems[i].eulerAngles = new Vector3(0,0,0);
+                                         contentItems[i].eulerAngles = Vector3.zero;
                                 }
                             }
             }
@@ -229,7 +229,7 @@ public class SwipeInput : MonoBehaviour
                                 MenuManager.selectedCar --;
 
                                     for(int i=0; i<contentItems.Length; i++)
-                                         contentItems[i].eulerAngles = new Vector3(0,0,0);
+                                         contentItems[i].eulerAngles = Vector3.zero;
                                 }
                             }
             }
